@@ -1,0 +1,81 @@
+using Microsoft.VisualBasic.CompilerServices;
+using System;
+using System.Runtime.CompilerServices;
+
+namespace ConsoleApplication2
+{
+    [StandardModule]
+    internal sealed class Module1
+    {
+        /// <summary>
+        /// Right-hand side of y' = -0.1y; x is unused. The object return type means arithmetic on
+        /// it goes through late-bound operators.
+        /// </summary>
+        public static object F(double x, double y)
+        {
+            return -0.1 * y;
+        }
+
+        [STAThread]
+        public static void Main()
+        {
+            double dEps;
+            double dStep;
+            int iMax;
+            int i;
+            double dX;
+            double dX0 = 0.0;
+            double dTempPreV, dTempV;
+            double dY0 = 1.0;
+
+            dX = 20.0;
+            dStep = 1.0;
+            // The number of output rows; with the interval from 0 to 20 and step 1 this gives 20.
+            iMax = checked((int)Math.Round((dX - dX0) / dStep));
+            dEps = 0.001;
+            dX = dX0;
+            dTempV = dY0;
+            Console.WriteLine(" x      y     y'     h/2n     2n");
+            Console.WriteLine("---------------------------------");
+            Console.WriteLine("{0}          {1:f4} {2:E1}", dX0, dY0, RuntimeHelpers.GetObjectValue(F(dX0, dY0)));
+            for (i = 1; i <= iMax; i++)
+            {
+                {
+                    int n = 1;
+                    double R;
+
+                    // Each pass compares an n-sub-step estimate with a 2n-sub-step estimate and
+                    // doubles n until they agree; for example n=1 compares one step of size 1
+                    // against two of size 0.5.
+                    do
+                    {
+                        dTempPreV = dTempV;
+                        R = dTempV;
+                        var loopTo1 = (int)checked(n - 1);
+                        for (int s = 0; s <= loopTo1; s++)
+                        {
+                            dX = dX0 + (i - s) * dStep + (dStep / n) * s;
+                            dTempPreV = Conversions.ToDouble(Operators.AddObject(dTempPreV, Operators.MultiplyObject((double)dStep / (double)n, F(dX, dTempPreV))));
+                        }
+                        // Runs 2n-1 sub-steps, so each half-step estimate covers 2n sub-steps in
+                        // total.
+                        var loopTo2 = (int)checked((2 * (n - 1)));
+                        for (int s = 0; s <= loopTo2; s++)
+                        {
+                            dX = dX0 + (i - s) * dStep + (dStep / 2.0) / n * s;
+                            R = Conversions.ToDouble(Operators.AddObject(R, Operators.MultiplyObject((double)dStep / 2.0 / (double)n, F(dX, R))));
+                        }
+                        n = checked(n * 2);
+                    }
+                    while (System.Math.Abs((R - dTempPreV) / dTempPreV) >= dEps);
+                    // The printed sub-step and count use n after it has already been doubled, so
+                    // they show twice the last count used.
+                    Console.WriteLine("{0}          {1:f4} {2:E1}  {3:E1}   {4}", dX0 + (i) * dStep, R, F(dX, R), (double)dStep /  checked((2 * n)), checked((2 * n)));
+                    dX = dX0 + i * dStep;
+                    dTempV = R;
+                }
+            }
+            Console.ReadLine();
+        }
+    }
+}
