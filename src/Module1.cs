@@ -57,9 +57,8 @@ namespace ConsoleApplication2
                             dX = dX0 + (i - s) * dStep + (dStep / n) * s;
                             dTempPreV = Conversions.ToDouble(Operators.AddObject(dTempPreV, Operators.MultiplyObject((double)dStep / (double)n, F(dX, dTempPreV))));
                         }
-                        // Runs 2n-1 sub-steps, so each half-step estimate covers 2n sub-steps in
-                        // total.
-                        var loopTo2 = (int)checked((2 * (n - 1)));
+                        // Runs 2n sub-steps of h/(2n), so each half-step estimate reaches x.
+                        var loopTo2 = (int)checked((2 * n - 1));
                         for (int s = 0; s <= loopTo2; s++)
                         {
                             dX = dX0 + (i - s) * dStep + (dStep / 2.0) / n * s;
@@ -68,9 +67,8 @@ namespace ConsoleApplication2
                         n = checked(n * 2);
                     }
                     while (System.Math.Abs((R - dTempPreV) / dTempPreV) >= dEps);
-                    // The printed sub-step and count use n after it has already been doubled, so
-                    // they show twice the last count used.
-                    Console.WriteLine("{0}          {1:f4} {2:E1}  {3:E1}   {4}", dX0 + (i) * dStep, R, F(dX, R), (double)dStep /  checked((2 * n)), checked((2 * n)));
+                    // n has already been doubled, so it is the 2n sub-step count that gave R.
+                    Console.WriteLine("{0}          {1:f4} {2:E1}  {3:E1}   {4}", dX0 + (i) * dStep, R, F(dX, R), (double)dStep / n, n);
                     dX = dX0 + i * dStep;
                     dTempV = R;
                 }
