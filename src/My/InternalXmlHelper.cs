@@ -200,6 +200,27 @@ namespace ConsoleApplication2.My {
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
+        public static System.Collections.IEnumerable RemoveNamespaceAttributes(
+            string[] inScopePrefixes,
+            System.Xml.Linq.XNamespace[] inScopeNs,
+            List<System.Xml.Linq.XAttribute> attributes,
+            System.Collections.IEnumerable obj) {
+            // A null sequence is returned unchanged; the items are mapped lazily, so the
+            // declarations are handled when the result is enumerated.
+            if(obj != null) {
+                RemoveNamespaceAttributesClosure closure = new RemoveNamespaceAttributesClosure(inScopePrefixes, inScopeNs, attributes);
+                IEnumerable<System.Xml.Linq.XElement> elems = obj as IEnumerable<System.Xml.Linq.XElement>;
+                if(elems != null) {
+                    return System.Linq.Enumerable.Select(elems, closure.ProcessXElement);
+                }
+                else {
+                    return System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<object>(obj), closure.ProcessObject);
+                }
+            }
+            return obj;
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
         [DebuggerNonUserCode()]
         private sealed class RemoveNamespaceAttributesClosure {
             private readonly string[] m_inScopePrefixes;
