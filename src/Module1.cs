@@ -1,6 +1,5 @@
 using Microsoft.VisualBasic.CompilerServices;
 using System;
-using System.Runtime.CompilerServices;
 
 namespace ConsoleApplication2
 {
@@ -37,7 +36,7 @@ namespace ConsoleApplication2
             dTempV = dY0;
             Console.WriteLine(" x      y     y'     h/2n     2n");
             Console.WriteLine("---------------------------------");
-            Console.WriteLine("{0}          {1:f4} {2:E1}", dX0, dY0, RuntimeHelpers.GetObjectValue(F(dX0, dY0)));
+            Console.WriteLine("{0}          {1:f4} {2:E1}", dX0, dY0, F(dX0, dY0));
             for (i = 1; i <= iMax; i++)
             {
                 {
@@ -55,20 +54,20 @@ namespace ConsoleApplication2
                         for (int s = 0; s <= loopTo1; s++)
                         {
                             dX = dX0 + (i - s) * dStep + (dStep / n) * s;
-                            dTempPreV = Conversions.ToDouble(Operators.AddObject(dTempPreV, Operators.MultiplyObject((double)dStep / (double)n, F(dX, dTempPreV))));
+                            dTempPreV = Conversions.ToDouble(Operators.AddObject(dTempPreV, Operators.MultiplyObject(dStep / n, F(dX, dTempPreV))));
                         }
                         // Runs 2n sub-steps of h/(2n), so each half-step estimate reaches x.
                         var loopTo2 = (int)checked((2 * n - 1));
                         for (int s = 0; s <= loopTo2; s++)
                         {
                             dX = dX0 + (i - s) * dStep + (dStep / 2.0) / n * s;
-                            R = Conversions.ToDouble(Operators.AddObject(R, Operators.MultiplyObject((double)dStep / 2.0 / (double)n, F(dX, R))));
+                            R = Conversions.ToDouble(Operators.AddObject(R, Operators.MultiplyObject(dStep / 2.0 / n, F(dX, R))));
                         }
                         n = checked(n * 2);
                     }
-                    while (System.Math.Abs((R - dTempPreV) / dTempPreV) >= dEps);
+                    while (Math.Abs((R - dTempPreV) / dTempPreV) >= dEps);
                     // n has already been doubled, so it is the 2n sub-step count that gave R.
-                    Console.WriteLine("{0}          {1:f4} {2:E1}  {3:E1}   {4}", dX0 + (i) * dStep, R, F(dX, R), (double)dStep / n, n);
+                    Console.WriteLine("{0}          {1:f4} {2:E1}  {3:E1}   {4}", dX0 + i * dStep, R, F(dX, R), dStep / n, n);
                     dX = dX0 + i * dStep;
                     dTempV = R;
                 }
