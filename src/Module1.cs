@@ -50,15 +50,13 @@ namespace ConsoleApplication2
                     {
                         dTempPreV = dTempV;
                         R = dTempV;
-                        var loopTo1 = (int)checked(n - 1);
-                        for (int s = 0; s <= loopTo1; s++)
+                        for (int s = 0; s <= n - 1; s++)
                         {
                             dX = dX0 + (i - s) * dStep + (dStep / n) * s;
                             dTempPreV = Conversions.ToDouble(Operators.AddObject(dTempPreV, Operators.MultiplyObject(dStep / n, F(dX, dTempPreV))));
                         }
                         // Runs 2n sub-steps of h/(2n), so each half-step estimate reaches x.
-                        var loopTo2 = (int)checked((2 * n - 1));
-                        for (int s = 0; s <= loopTo2; s++)
+                        for (int s = 0; s <= 2 * n - 1; s++)
                         {
                             dX = dX0 + (i - s) * dStep + (dStep / 2.0) / n * s;
                             R = Conversions.ToDouble(Operators.AddObject(R, Operators.MultiplyObject(dStep / 2.0 / n, F(dX, R))));
