@@ -39,36 +39,34 @@ namespace ConsoleApplication2
             Console.WriteLine("{0}          {1:f4} {2:E1}", dX0, dY0, F(dX0, dY0));
             for (i = 1; i <= iMax; i++)
             {
-                {
-                    int n = 1;
-                    double R;
+                int n = 1;
+                double R;
 
-                    // Each pass compares an n-sub-step estimate with a 2n-sub-step estimate and
-                    // doubles n until they agree; for example n=1 compares one step of size 1
-                    // against two of size 0.5.
-                    do
+                // Each pass compares an n-sub-step estimate with a 2n-sub-step estimate and
+                // doubles n until they agree; for example n=1 compares one step of size 1
+                // against two of size 0.5.
+                do
+                {
+                    dTempPreV = dTempV;
+                    R = dTempV;
+                    for (int s = 0; s <= n - 1; s++)
                     {
-                        dTempPreV = dTempV;
-                        R = dTempV;
-                        for (int s = 0; s <= n - 1; s++)
-                        {
-                            dX = dX0 + (i - s) * dStep + (dStep / n) * s;
-                            dTempPreV = Conversions.ToDouble(Operators.AddObject(dTempPreV, Operators.MultiplyObject(dStep / n, F(dX, dTempPreV))));
-                        }
-                        // Runs 2n sub-steps of h/(2n), so each half-step estimate reaches x.
-                        for (int s = 0; s <= 2 * n - 1; s++)
-                        {
-                            dX = dX0 + (i - s) * dStep + (dStep / 2.0) / n * s;
-                            R = Conversions.ToDouble(Operators.AddObject(R, Operators.MultiplyObject(dStep / 2.0 / n, F(dX, R))));
-                        }
-                        n = checked(n * 2);
+                        dX = dX0 + (i - s) * dStep + (dStep / n) * s;
+                        dTempPreV = Conversions.ToDouble(Operators.AddObject(dTempPreV, Operators.MultiplyObject(dStep / n, F(dX, dTempPreV))));
                     }
-                    while (Math.Abs((R - dTempPreV) / dTempPreV) >= dEps);
-                    // n has already been doubled, so it is the 2n sub-step count that gave R.
-                    Console.WriteLine("{0}          {1:f4} {2:E1}  {3:E1}   {4}", dX0 + i * dStep, R, F(dX, R), dStep / n, n);
-                    dX = dX0 + i * dStep;
-                    dTempV = R;
+                    // Runs 2n sub-steps of h/(2n), so each half-step estimate reaches x.
+                    for (int s = 0; s <= 2 * n - 1; s++)
+                    {
+                        dX = dX0 + (i - s) * dStep + (dStep / 2.0) / n * s;
+                        R = Conversions.ToDouble(Operators.AddObject(R, Operators.MultiplyObject(dStep / 2.0 / n, F(dX, R))));
+                    }
+                    n = checked(n * 2);
                 }
+                while (Math.Abs((R - dTempPreV) / dTempPreV) >= dEps);
+                // n has already been doubled, so it is the 2n sub-step count that gave R.
+                Console.WriteLine("{0}          {1:f4} {2:E1}  {3:E1}   {4}", dX0 + i * dStep, R, F(dX, R), dStep / n, n);
+                dX = dX0 + i * dStep;
+                dTempV = R;
             }
             Console.ReadLine();
         }
